@@ -495,7 +495,7 @@ namespace RaldaZa.UIControl
                                             new Dictionary<string, object>()
                                 {
                                     {"CustomizationCaption",nodeInfo.ReadString("CustomizationCaption", "")},
-                                    {"IsAutoVisibleColumn" , nodeInfo.ReadBool("CustomizationCaption",true)}
+                                    {"IsAutoVisibleColumn" , nodeInfo.ReadBool("IsAutoVisibleColumn",true)}
                                 }
                                         );
 
@@ -560,7 +560,7 @@ namespace RaldaZa.UIControl
 
                         if (this._grid is cxTreeList)
                         {
-                            ((this._grid as cxTreeList).CustomTreeListBandExtAtt = customTreeListBandExtAtt);
+                            (this._grid as cxTreeList).CustomTreeListBandExtAtt = customTreeListBandExtAtt;
                         }
                         #endregion
 

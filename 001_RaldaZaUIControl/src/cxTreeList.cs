@@ -513,7 +513,7 @@ namespace RaldaZa.UIControl
                 SortedList<int, TreeListNode> sortedNodes = new SortedList<int, TreeListNode>();
                 foreach (TreeListNode node in base.Selection)
                 {
-                    if (ignoreChildren)
+                    if (!ignoreChildren)
                     {
                         sortedNodes.Add(this.GetRowIndexByNode(node), node);
                     }
@@ -535,7 +535,7 @@ namespace RaldaZa.UIControl
             {
                 foreach (TreeListNode selectedNode in base.Selection)
                 {
-                    if (ignoreChildren)
+                    if (!ignoreChildren)
                     {
                         list.Add(selectedNode);
                     }

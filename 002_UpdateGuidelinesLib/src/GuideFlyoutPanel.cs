@@ -22,6 +22,7 @@ namespace UpdateGuidelinesLib
 
         private void btnNext_Click(object sender, EventArgs e)
         {
+            this.Hide();
         } 
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -70,11 +71,11 @@ namespace UpdateGuidelinesLib
             btnNext.BackgroundImageLayout = ImageLayout.Center;
             if (this.m_lastSetp)
             {
-                btnNext.BackgroundImage = Bitmap.FromFile(AppDomain.CurrentDomain.BaseDirectory + @"指引\\ImgSkip.png");
+                btnNext.BackgroundImage = Bitmap.FromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "指引", "ImgSkip.png"));
             }
             else
             {
-                btnNext.BackgroundImage = Bitmap.FromFile(AppDomain.CurrentDomain.BaseDirectory + @"指引\\ImgNext.png");
+                btnNext.BackgroundImage = Bitmap.FromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "指引", "ImgNext.png"));
             }
 
             // Centred horizontally, with its bottom 10 px above the image's bottom edge. For a
@@ -84,7 +85,7 @@ namespace UpdateGuidelinesLib
             this.Controls.Add(btnNext);
 
             Button btnSkip = new Button();
-            btnSkip.BackgroundImage = Bitmap.FromFile(AppDomain.CurrentDomain.BaseDirectory + @"指引\\ImgClose.png");
+            btnSkip.BackgroundImage = Bitmap.FromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "指引", "ImgClose.png"));
             btnSkip.Size = new Size(20, 20);
             btnSkip.Text = string.Empty;
             // Puts the 20x20 close button 7 px inside the right edge and 17 px down.
@@ -161,6 +162,7 @@ namespace UpdateGuidelinesLib
             m_Timer.Interval = RSShellData.g_Interval * 1000;
 
             this.m_Timer.Tick += Timer_Tick;
+            this.m_Timer.Start();
         }
 
         /// <summary>
