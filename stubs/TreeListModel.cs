@@ -217,6 +217,7 @@ namespace DevExpress.XtraTreeList.Columns
 
     public class TreeListBandCollection : IEnumerable<TreeListBand>
     {
+        private static int _created;
         private readonly List<TreeListBand> _items = new List<TreeListBand>();
         private readonly TreeList _treeList;
 
@@ -233,6 +234,7 @@ namespace DevExpress.XtraTreeList.Columns
 
         public TreeListBand Add(TreeListBand band)
         {
+            if (string.IsNullOrEmpty(band.Name)) band.Name = "treeListBand" + (++_created);
             band.Collection = this;
             _items.Add(band);
             TreeList?.LayoutChanged();

@@ -76,19 +76,26 @@ namespace Tests
             do Application.DoEvents(); while (DateTime.Now < end);
         }
 
-        /// <summary>Answers the next modal dialog (a message box or a form) once it is shown.</summary>
-        public static void AnswerDialog(Action<Form> answer)
+        /// <summary>Answers the next shown modal dialog of type T (that match accepts), for up to ten seconds.</summary>
+        public static void AnswerDialog<T>(Action<T> answer, Func<T, bool> match = null) where T : Form
         {
             var timer = new Timer { Interval = 100 };
+            int ticks = 0;
             timer.Tick += delegate
             {
-                var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
-                if (dialog == null) return;
+                var dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Modal && f.Visible && (match == null || match(f)));
+                if (dialog == null && ++ticks < 100) return;
                 timer.Stop();
                 timer.Dispose();
-                answer(dialog);
+                if (dialog != null) answer(dialog);
             };
             timer.Start();
+        }
+
+        /// <summary>Closes the next message box, and tells that it came.</summary>
+        public static void AnswerMessage(Action told)
+        {
+            AnswerDialog<Form>(f => { told(); f.Close(); }, f => !(f is FindForm) && !(f is LayoutDesignerForm));
         }
 
         public static string Names(System.Collections.Generic.IEnumerable<TreeListNode> nodes)
