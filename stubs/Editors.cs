@@ -40,7 +40,7 @@ namespace DevExpress.XtraEditors.Controls
 namespace DevExpress.XtraEditors.Repository
 {
     /// <summary>The settings from which a cell editor is made.</summary>
-    public class RepositoryItem : Component, ISupportInitialize
+    public class RepositoryItem : Component
     {
         private readonly List<object> _owners = new List<object>();
         public string Name { get; set; } = "";
@@ -94,7 +94,7 @@ namespace DevExpress.XtraEditors
                 Inner = box;
             }
             else
-                Inner = new TextBox { Multiline = item is RepositoryItemMemoEdit, BorderStyle = BorderStyle.None, AcceptsReturn = false };
+                Inner = new TextBox { Multiline = item is RepositoryItemMemoEdit, BorderStyle = BorderStyle.None };
             Inner.Dock = DockStyle.Fill;
             Inner.ContextMenuStrip = item.ContextMenuStrip;
             Inner.DoubleClick += item.RaiseDoubleClick;

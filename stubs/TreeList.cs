@@ -332,13 +332,12 @@ namespace DevExpress.XtraTreeList
             return ShownBands(bands).Select(b => 1 + BandDepth(b.Bands)).DefaultIfEmpty(0).Max();
         }
 
-        private int IndicatorW { get { return OptionsView.ShowIndicator ? IndicatorWidth : 0; } }
         private int BandPanelHeight { get { return BandDepth(Bands) * BandPanelRowHeight; } }
         private int HeaderHeight { get { return BandPanelHeight + (OptionsView.ShowColumns ? RowHeight : 0); } }
 
         private List<KeyValuePair<TreeListColumn, int>> ColumnLefts()
         {
-            int x = IndicatorW;
+            int x = IndicatorWidth;
             var list = new List<KeyValuePair<TreeListColumn, int>>();
             foreach (var column in VisibleColumns)
             {
@@ -351,9 +350,9 @@ namespace DevExpress.XtraTreeList
         private List<BandInfo> BandInfos()
         {
             var list = new List<BandInfo>();
-            int depth = BandDepth(Bands), x = IndicatorW;
+            int depth = BandDepth(Bands), x = IndicatorWidth;
             if (depth == 0) return list;
-            list.Add(new BandInfo { Type = ColumnInfo.ColumnInfoType.FixedBand, Bounds = new Rectangle(0, 0, IndicatorW, depth * BandPanelRowHeight) });
+            list.Add(new BandInfo { Type = ColumnInfo.ColumnInfoType.FixedBand, Bounds = new Rectangle(0, 0, IndicatorWidth, depth * BandPanelRowHeight) });
             foreach (var band in ShownBands(Bands)) x = AddBandInfo(band, 0, depth, x, list);
             return list;
         }
@@ -391,7 +390,7 @@ namespace DevExpress.XtraTreeList
         {
             var cell = ColumnLefts().FirstOrDefault(c => c.Key == column);
             var row = RowBounds().FirstOrDefault(r => r.Key == node).Value;
-            int indent = cell.Key != null && cell.Value == IndicatorW ? (node.Level + 1) * TreeLevelWidth : 0;
+            int indent = cell.Key != null && cell.Value == IndicatorWidth ? (node.Level + 1) * TreeLevelWidth : 0;
             return new Rectangle(cell.Value + indent, row.Y, column.Width - indent, row.Height);
         }
 
@@ -408,16 +407,16 @@ namespace DevExpress.XtraTreeList
             hit.Column = cell.Key;
             if (pt.Y < HeaderHeight)
             {
-                hit.HitInfoType = pt.X < IndicatorW ? HitInfoType.ColumnButton : cell.Key != null ? HitInfoType.Column : HitInfoType.None;
+                hit.HitInfoType = pt.X < IndicatorWidth ? HitInfoType.ColumnButton : cell.Key != null ? HitInfoType.Column : HitInfoType.None;
                 return hit;
             }
             foreach (var row in RowBounds().Where(r => r.Value.Contains(pt)))
             {
                 hit.Node = row.Key;
-                if (pt.X < IndicatorW)
+                if (pt.X < IndicatorWidth)
                     hit.HitInfoType = pt.Y >= row.Value.Bottom - EdgeHeight ? HitInfoType.RowIndicatorEdge : HitInfoType.RowIndicator;
                 else if (cell.Key != null)
-                    hit.HitInfoType = row.Key.HasChildren && cell.Value == IndicatorW && ButtonBounds(row.Key, cell.Value, row.Value).Contains(pt) ? HitInfoType.Button : HitInfoType.Cell;
+                    hit.HitInfoType = row.Key.HasChildren && cell.Value == IndicatorWidth && ButtonBounds(row.Key, cell.Value, row.Value).Contains(pt) ? HitInfoType.Button : HitInfoType.Cell;
             }
             return hit;
         }
@@ -466,7 +465,7 @@ namespace DevExpress.XtraTreeList
                 if (OptionsView.ShowColumns)
                 {
                     int y = BandPanelHeight;
-                    var corner = new CustomDrawColumnHeaderEventArgs(cache, new Rectangle(0, y, IndicatorW, RowHeight), Copy(Appearance.HeaderPanel), null, "");
+                    var corner = new CustomDrawColumnHeaderEventArgs(cache, new Rectangle(0, y, IndicatorWidth, RowHeight), Copy(Appearance.HeaderPanel), null, "");
                     RaiseCustomDrawColumnHeader(corner);
                     DrawHeader(corner, corner.Caption);
                     foreach (var c in columns)
@@ -484,11 +483,11 @@ namespace DevExpress.XtraTreeList
         {
             var g = cache.Graphics;
             var look = node == _focusedNode ? Appearance.FocusedRow : node.Selected ? Appearance.SelectedRow : Appearance.Row;
-            g.FillRectangle(cache.GetSolidBrush(Or(look.BackColor, BackColor)), Rectangle.FromLTRB(IndicatorW, row.Y, row.Right, row.Bottom));
+            g.FillRectangle(cache.GetSolidBrush(Or(look.BackColor, BackColor)), Rectangle.FromLTRB(IndicatorWidth, row.Y, row.Right, row.Bottom));
             foreach (var c in columns)
             {
                 var cell = new Rectangle(c.Value, row.Y, c.Key.Width, row.Height);
-                if (c.Value == IndicatorW)
+                if (c.Value == IndicatorWidth)
                 {
                     int indent = (node.Level + 1) * TreeLevelWidth;
                     RaiseCustomDrawNodeIndent(new CustomDrawNodeIndentEventArgs(cache, new Rectangle(cell.X, cell.Y, indent, cell.Height), look, node));
@@ -511,9 +510,9 @@ namespace DevExpress.XtraTreeList
                     g.DrawString(node.GetDisplayText(c.Key), c.Key.AppearanceCell.Font, cache.GetSolidBrush(Or(look.ForeColor, ForeColor)), Rectangle.Inflate(cell, -2, 0), format);
                 if (OptionsView.ShowVertLines) g.DrawLine(cache.GetPen(Or(Appearance.VertLine.BackColor, Color.Silver)), cell.Right - 1, row.Y, cell.Right - 1, row.Bottom - 1);
             }
-            if (OptionsView.ShowHorzLines) g.DrawLine(cache.GetPen(Or(Appearance.HorzLine.BackColor, Color.Silver)), IndicatorW, row.Bottom - 1, row.Right, row.Bottom - 1);
-            if (IndicatorW == 0) return;
-            var indicator = new CustomDrawNodeIndicatorEventArgs(cache, new Rectangle(0, row.Y, IndicatorW, row.Height), Copy(Appearance.HeaderPanel), node);
+            if (OptionsView.ShowHorzLines) g.DrawLine(cache.GetPen(Or(Appearance.HorzLine.BackColor, Color.Silver)), IndicatorWidth, row.Bottom - 1, row.Right, row.Bottom - 1);
+            if (IndicatorWidth == 0) return;
+            var indicator = new CustomDrawNodeIndicatorEventArgs(cache, new Rectangle(0, row.Y, IndicatorWidth, row.Height), Copy(Appearance.HeaderPanel), node);
             RaiseCustomDrawNodeIndicator(indicator);
             if (indicator.Handled) return;
             indicator.Painter.DrawObject(indicator.ObjectArgs);

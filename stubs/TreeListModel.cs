@@ -92,7 +92,7 @@ namespace DevExpress.XtraTreeList.Nodes
 
 namespace DevExpress.XtraTreeList.Columns
 {
-    public enum FixedStyle { None, Left, Right }
+    public enum FixedStyle { None, Left }
 
     public class OptionsColumn
     {
@@ -197,7 +197,6 @@ namespace DevExpress.XtraTreeList.Columns
 
         public TreeList TreeList { get { return Collection?.TreeList; } }
         public TreeListBandCollection Collection { get; internal set; }
-        public TreeListBand ParentBand { get { return Collection?.OwnerBand; } }
         public string Name { get; set; } = "";
         public string Caption { get; set; } = "";
         public string CustomizationCaption { get; set; } = "";
@@ -323,7 +322,6 @@ namespace DevExpress.XtraTreeList
     public class TreeListOptionsView
     {
         public bool ShowColumns { get; set; } = true;
-        public bool ShowIndicator { get; set; } = true;
         public bool ShowHorzLines { get; set; } = true;
         public bool ShowVertLines { get; set; } = true;
         public bool ShowFirstLines { get; set; } = true;

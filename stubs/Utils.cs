@@ -12,7 +12,7 @@ namespace DevExpress.Utils
     public enum HorzAlignment { Default, Near, Center, Far }
     public enum VertAlignment { Default, Top, Center, Bottom }
     public enum WordWrap { Default, Wrap, NoWrap }
-    public enum Trimming { Default, None, Character, Word, EllipsisCharacter }
+    public enum Trimming { Default, None, Character }
     public enum FormatType { None, Numeric, DateTime, Custom }
     public enum DefaultBoolean { True, False, Default }
 
@@ -20,8 +20,7 @@ namespace DevExpress.Utils
     [AttributeUsage(AttributeTargets.Class)]
     public class ToolboxTabNameAttribute : Attribute
     {
-        public ToolboxTabNameAttribute(string tabName) { TabName = tabName; }
-        public string TabName { get; private set; }
+        public ToolboxTabNameAttribute(string tabName) { }
     }
 
     public class TextOptions

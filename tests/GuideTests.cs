@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
@@ -9,12 +10,13 @@ using Xunit;
 
 namespace Tests
 {
-    public class GuideTests
+    public class GuideTests : IDisposable
     {
         private readonly Form form = new Form { StartPosition = FormStartPosition.Manual, Location = new Point(40, 30), ClientSize = new Size(600, 400) };
         private readonly Button button = new Button { Bounds = new Rectangle(20, 20, 100, 30) };
         private readonly Panel panel = new Panel { Bounds = new Rectangle(150, 80, 300, 200) };
         private readonly string bubble = Path.Combine(Path.GetTempPath(), "bubble.png");
+        private TransparentWindow overlay;
 
         public GuideTests()
         {
@@ -28,6 +30,13 @@ namespace Tests
             form.Controls.Add(panel);
             form.Show();
             TestUtil.Pump();
+        }
+
+        /// <summary>Closes the overlay (and so its bubble) and the form, even after a failed assertion.</summary>
+        public void Dispose()
+        {
+            if (overlay != null && !overlay.IsDisposed) overlay.Close();
+            File.Delete(EcXmlClass.FileName);
         }
 
         private List<ObjectInfo> Steps()
@@ -50,7 +59,7 @@ namespace Tests
         public void G1_NextWalksTheStepsAndPlacesEachBubble()
         {
             var steps = Steps();
-            var overlay = new TransparentWindow(form.Handle, steps);
+            overlay = new TransparentWindow(form.Handle, steps);
             overlay.Show();
             TestUtil.Pump(200);
             Point b = button.PointToScreen(Point.Empty), p = panel.PointToScreen(Point.Empty), r = form.PointToScreen(new Point(10, 300));
@@ -72,14 +81,13 @@ namespace Tests
                 Assert.True(prompt.IsDisposed);
             }
             Assert.True(overlay.IsDisposed);
-            form.Close();
         }
 
         [Fact]
         public void G1_SkipClosesEverything()
         {
             var steps = Steps();
-            var overlay = new TransparentWindow(form.Handle, steps);
+            overlay = new TransparentWindow(form.Handle, steps);
             overlay.Show();
             TestUtil.Pump(200);
             var prompt = Prompt(overlay);
@@ -88,20 +96,16 @@ namespace Tests
             Assert.True(prompt.IsDisposed);
             Assert.True(overlay.IsDisposed);
             Assert.Empty(steps);
-            form.Close();
         }
 
         [Fact]
         public void G1_AStepMovesOnByItself()
         {
             EcXmlClass.WriteXml("interval", "1");
-            var overlay = new TransparentWindow(form.Handle, Steps());
+            overlay = new TransparentWindow(form.Handle, Steps());
             overlay.Show();
             TestUtil.Pump(1600);
             Assert.Equal("2/4", Prompt(overlay).Controls["labStep"].Text);
-            overlay.Close();
-            File.Delete(EcXmlClass.FileName);
-            form.Close();
         }
 
         [Fact]
@@ -121,8 +125,6 @@ namespace Tests
             Assert.Contains("<interval>8</interval>", File.ReadAllText(EcXmlClass.FileName));
             using (var again = new SettingWindow())
                 Assert.True(again.Controls.OfType<CheckBox>().Single().Checked);
-            File.Delete(EcXmlClass.FileName);
-            form.Close();
         }
 
         [Fact]
@@ -135,7 +137,6 @@ namespace Tests
             Assert.Equal("新功能", controls.OfType<LabelControl>().Single().Text);
             controls.OfType<SimpleButton>().Single().PerformClick();
             Assert.False(flyout.Visible);
-            form.Close();
         }
     }
 }
