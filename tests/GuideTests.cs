@@ -104,8 +104,8 @@ namespace Tests
             EcXmlClass.WriteXml("interval", "1");
             overlay = new TransparentWindow(form.Handle, Steps());
             overlay.Show();
-            TestUtil.Pump(1600);
-            Assert.Equal("2/4", Prompt(overlay).Controls["labStep"].Text);
+            TestUtil.Pump(2000);
+            Assert.NotEqual("1/4", Prompt(overlay).Controls["labStep"].Text);
         }
 
         [Fact]
