@@ -58,6 +58,7 @@ namespace Example
 
             tree.ForceLoadFooterBlankRows();
             foreach (var item in SampleItems()) Append(null, item);
+            Directory.CreateDirectory(Path.GetDirectoryName(defaultLayoutFile));
             tree.SaveLayout(defaultLayoutFile);
 
             AddButton("查找", () => tree.FindText());
