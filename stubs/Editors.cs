@@ -42,14 +42,12 @@ namespace DevExpress.XtraEditors.Repository
     /// <summary>The settings from which a cell editor is made.</summary>
     public class RepositoryItem : Component
     {
-        private readonly List<object> _owners = new List<object>();
         public string Name { get; set; } = "";
         public FormatInfo DisplayFormat { get; } = new FormatInfo();
         public FormatInfo EditFormat { get; } = new FormatInfo();
         public ContextMenuStrip ContextMenuStrip { get; set; }
         public event EventHandler DoubleClick;
-        public void Connect(object owner) { if (!_owners.Contains(owner)) _owners.Add(owner); }
-        public void Disconnect(object owner) { _owners.Remove(owner); }
+        public void Disconnect(object owner) { }
         public virtual void BeginInit() { }
         public virtual void EndInit() { }
         internal void RaiseDoubleClick(object sender, EventArgs e) { DoubleClick?.Invoke(sender, e); }

@@ -112,7 +112,6 @@ namespace DevExpress.XtraTreeList.Columns
     public class TreeListColumn : Component
     {
         private bool _visible;
-        private RepositoryItem _columnEdit;
 
         public TreeList TreeList { get; internal set; }
         public TreeListBand OwnerBand { get; internal set; }
@@ -143,11 +142,7 @@ namespace DevExpress.XtraTreeList.Columns
             set { Visible = value >= 0; }
         }
 
-        public RepositoryItem ColumnEdit
-        {
-            get { return _columnEdit; }
-            set { _columnEdit = value; value?.Connect(this); }
-        }
+        public RepositoryItem ColumnEdit { get; set; }
     }
 
     public class TreeListColumnCollection : IEnumerable<TreeListColumn>
