@@ -40,10 +40,18 @@ namespace Tests
             tree.AllowColumnsMove = false;
             tree.OptionsBehavior.AutoSelectAllInEditor = false;
             string file = Path.Combine(Path.GetTempPath(), "layout-" + Guid.NewGuid() + ".xml");
-            tree.SaveLayout(file);
             var restored = new cxTreeList();
             restored.RepositoryItems.Add(new RepositoryItemComboBox { Name = "cbUnit" });
-            restored.RestoreLayout(file);
+            LayoutHelper.ColumnWidthRatio = 2;
+            try
+            {
+                tree.SaveLayout(file);
+                restored.RestoreLayout(file);
+            }
+            finally
+            {
+                LayoutHelper.ColumnWidthRatio = 1;
+            }
             File.Delete(file);
             Assert.Equal("基本(名称,规格(单位)),金额(单价)", Captions(restored.Bands));
             Assert.True(restored.EnterMovesNextRow);
@@ -51,7 +59,7 @@ namespace Tests
             Assert.False(restored.Bands[0].OptionsBand.AllowMove);
             Assert.False(restored.OptionsView.ShowColumns);
             var unit = restored.Bands[0].Bands[1].Bands[0].Columns[0];
-            Assert.Equal(new object[] { "Unit", 60, DevExpress.Utils.HorzAlignment.Center }, new object[] { unit.FieldName, unit.Width, unit.AppearanceCell.TextOptions.HAlignment });
+            Assert.Equal(new object[] { "Unit", 60, 60, DevExpress.Utils.HorzAlignment.Center }, new object[] { unit.FieldName, unit.Width, restored.Bands[0].Bands[1].Bands[0].Width, unit.AppearanceCell.TextOptions.HAlignment });
             Assert.Same(restored.RepositoryItems[0], unit.ColumnEdit);
             var price = restored.Bands[1].Bands[0].Columns[0];
             Assert.Equal("0.00", price.Format.FormatString);

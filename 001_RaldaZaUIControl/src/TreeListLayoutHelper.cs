@@ -370,9 +370,9 @@ namespace RaldaZa.UIControl
 
                             column.Caption = columnInfo.ReadString("Caption", "");
                             column.Visible = true;
-                            // The ratio is applied again on read. For example, 75 with a ratio of
-                            // 1 stays 75.
-                            column.Width = (int)Math.Round(columnInfo.ReadInt("Width", 75) * LayoutHelper.ColumnWidthRatio, 0);
+                            // The saved width carries the ratio, so it is divided out on read. For
+                            // example, 150 saved with a ratio of 2 comes back as 75.
+                            column.Width = (int)Math.Round(columnInfo.ReadInt("Width", 75) / LayoutHelper.ColumnWidthRatio, 0);
                             column.FieldName = columnInfo.ReadString("FieldName", "");
                             column.UnboundType = PreDefineTypeConvert.ToEnum(columnInfo.ReadString("PreDefineType", "Default"));
 
@@ -477,7 +477,7 @@ namespace RaldaZa.UIControl
                                         Name = string.Format("treeListBand{0}", ++bandAbsIndex),
                                         Caption = nodeInfo.ReadString("Caption", ""),
                                         Visible = nodeInfo.ReadBool("IsVisible", true),
-                                        Width = (int)Math.Round(nodeInfo.ReadInt("Width", 75) * LayoutHelper.ColumnWidthRatio, 0),
+                                        Width = (int)Math.Round(nodeInfo.ReadInt("Width", 75) / LayoutHelper.ColumnWidthRatio, 0),
                                         CustomizationCaption = nodeInfo.ReadString("CustomizationCaption", ""),
                                         Fixed = nodeInfo.ReadBool("IsFrozen", false) ? FixedStyle.Left : FixedStyle.None,
                                     };

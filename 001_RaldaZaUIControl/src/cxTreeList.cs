@@ -1424,8 +1424,10 @@ namespace RaldaZa.UIControl
                     {
                         format.Alignment = StringAlignment.Center;
                         format.LineAlignment = StringAlignment.Center;
-                        Brush foreBrush = this.OnGetIndicatorDrawedColor == null ? e.Appearance.GetForeBrush(e.Cache) : new SolidBrush(this.OnGetIndicatorDrawedColor(e.Node));
-                        e.Painter.DrawCaption(e.ObjectArgs, text, e.Appearance.Font, foreBrush, rect, format);
+                        using (Brush colorBrush = this.OnGetIndicatorDrawedColor == null ? null : new SolidBrush(this.OnGetIndicatorDrawedColor(e.Node)))
+                        {
+                            e.Painter.DrawCaption(e.ObjectArgs, text, e.Appearance.Font, colorBrush ?? e.Appearance.GetForeBrush(e.Cache), rect, format);
+                        }
                     }
                     e.Handled = true;
                 }
@@ -1680,7 +1682,10 @@ namespace RaldaZa.UIControl
             }
             ControlPaint.DrawBorder3D(e.Graphics, rect, Border3DStyle.Flat);
             string s = e.Expanded ? "-" : "+";
-            e.Graphics.DrawString(s, new Font("Verdana", 8f, FontStyle.Bold), Brushes.Black, rect, this._fixedBandStringFormat);
+            using (Font font = new Font("Verdana", 8f, FontStyle.Bold))
+            {
+                e.Graphics.DrawString(s, font, Brushes.Black, rect, this._fixedBandStringFormat);
+            }
             e.Handled = true;
         }
 

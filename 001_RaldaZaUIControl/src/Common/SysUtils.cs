@@ -79,13 +79,9 @@ namespace RaldaZa.UIControl.Common
             return Show(window, text, caption, MessageBoxButtons.YesNo, icon) == DialogResult.Yes;
         }
 
-        /// <summary>
-        /// defaultButton is accepted but not passed on, so the first button stays the default
-        /// whatever value is given.
-        /// </summary>
         internal static bool CxMsgYes(string text, string caption = "系统提示", MessageBoxDefaultButton defaultButton = MessageBoxDefaultButton.Button1)
         {
-            return Show(text, caption, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes;
+            return MessageBox.Show(text, caption, MessageBoxButtons.YesNo, MessageBoxIcon.Question, defaultButton) == DialogResult.Yes;
         }
 
         /// <summary>
