@@ -17,6 +17,12 @@ namespace UpdateGuidelinesLib
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                foreach (System.Windows.Forms.Control control in this.Controls) control.BackgroundImage?.Dispose();
+                m_Bitmap?.Dispose();
+                m_Path?.Dispose();
+            }
             base.Dispose(disposing);
         }
 
