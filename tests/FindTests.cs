@@ -7,7 +7,7 @@ namespace Tests
     public class FindTests
     {
         [Fact]
-        public void T15_FindWalksTheTreeInBothDirections()
+        public void FindWalksTheTreeInBothDirections()
         {
             using (var form = new Form())
             {
@@ -39,7 +39,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T15_FindTextReusesItsDialog()
+        public void FindTextReusesItsDialog()
         {
             using (var form = new Form())
             {

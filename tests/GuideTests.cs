@@ -56,7 +56,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G1_NextWalksTheStepsAndPlacesEachBubble()
+        public void NextWalksTheStepsAndPlacesEachBubble()
         {
             var steps = Steps();
             overlay = new TransparentWindow(form.Handle, steps);
@@ -84,7 +84,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G1_SkipClosesEverything()
+        public void SkipClosesEverything()
         {
             var steps = Steps();
             overlay = new TransparentWindow(form.Handle, steps);
@@ -99,7 +99,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G1_AStepMovesOnByItself()
+        public void AStepMovesOnByItself()
         {
             EcXmlClass.WriteXml("interval", "1");
             overlay = new TransparentWindow(form.Handle, Steps());
@@ -109,7 +109,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G2_SettingsAreSavedAndReadBack()
+        public void SettingsAreSavedAndReadBack()
         {
             Assert.Equal(new[] { 5, 0 }, new[] { RSShellData.g_Interval, RSShellData.g_Repeat });
             using (var settings = new SettingWindow())
@@ -128,7 +128,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G3_TheFlyoutButtonHidesThePanel()
+        public void TheFlyoutButtonHidesThePanel()
         {
             var flyout = new GuideFlyoutPanel { LabelText = "新功能" };
             form.Controls.Add(flyout);

@@ -15,7 +15,7 @@ namespace Tests
     public class HelperTests
     {
         [Fact]
-        public void T17_NamedColours()
+        public void NamedColours()
         {
             dynamic colours = new cxVirtualColorDictionary();
             colours.Warning = Color.Red;
@@ -34,7 +34,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T18_Converters()
+        public void Converters()
         {
             Assert.Equal("False", BoolExtensions.ToString(false));
             Assert.Equal("右对齐", DevHorzAlignmentConvert.ToString(HorzAlignment.Far));
@@ -52,7 +52,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T18_XmlHelpers()
+        public void XmlHelpers()
         {
             var doc = new XmlDocument();
             var root = doc.FindOrCreate("Root", null);
@@ -84,7 +84,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T18_ColumnEditorNames()
+        public void ColumnEditorNames()
         {
             var tree = new cxTreeList();
             var combo = tree.AddColumn(caption: "单位");
@@ -104,7 +104,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T19_EditorsAndBandsCleanUp()
+        public void EditorsAndBandsCleanUp()
         {
             var tree = new cxTreeList();
             var band = tree.AddBand(caption: "组");

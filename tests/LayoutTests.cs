@@ -33,7 +33,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T13_SaveAndRestoreThroughAFile()
+        public void SaveAndRestoreThroughAFile()
         {
             var tree = NestedTree();
             tree.EnterMovesNextRow = true;
@@ -68,7 +68,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T13_RestoreReadsCustomPropertiesAndEditors()
+        public void RestoreReadsCustomPropertiesAndEditors()
         {
             const string xml = "<CustomLayout><Columns>" +
                 "<Column Name='x' Caption='控制价' FieldName='A' Width='50' IsVisible='True' IsAutoVisibleColumn='False' PrecisionName='金额' EditorName='MemoEdit1' EditorType='Existing' />" +
@@ -95,7 +95,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T13_DefaultLayoutFiles()
+        public void DefaultLayoutFiles()
         {
             string dir = Path.Combine(Path.GetTempPath(), "layouts-" + Guid.NewGuid());
             var tree = NestedTree();
@@ -131,7 +131,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T14_LayoutDesignerAppliesItsChangesOnOk()
+        public void LayoutDesignerAppliesItsChangesOnOk()
         {
             var tree = NestedTree();
             TestUtil.AnswerDialog<LayoutDesignerForm>(f =>
@@ -158,7 +158,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T14_LayoutDesignerCancelAndFactoryLayout()
+        public void LayoutDesignerCancelAndFactoryLayout()
         {
             var tree = NestedTree();
             string factory = Path.Combine(Path.GetTempPath(), "factory-" + Guid.NewGuid() + ".xml");

@@ -34,7 +34,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T1_DefaultsAndOwnDrawing()
+        public void DefaultsAndOwnDrawing()
         {
             using (var form = new Form())
             {
@@ -56,7 +56,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T2_AddBandAndAddColumn()
+        public void AddBandAndAddColumn()
         {
             var tree = new cxTreeList();
             var band = tree.AddBand(null, "组", "分类", frozen: true);
@@ -80,7 +80,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T3_BandVisibility()
+        public void BandVisibility()
         {
             var tree = new cxTreeList();
             var a = tree.AddBand(null, "A", "甲,乙");
@@ -103,7 +103,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T4_EditStateByBandAndHeaderClick()
+        public void EditStateByBandAndHeaderClick()
         {
             using (var form = new Form())
             {
@@ -130,7 +130,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T5_NodesAndTheirData()
+        public void NodesAndTheirData()
         {
             var tree = new cxTreeList();
             var a = tree.AppendObject(null, "a");
@@ -164,7 +164,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T6_MovingNodes()
+        public void MovingNodes()
         {
             var tree = new cxTreeList();
             var a = tree.AppendObject(null, "a");
@@ -191,7 +191,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T7_SelectionAndFocus()
+        public void SelectionAndFocus()
         {
             var tree = new cxTreeList();
             var a = tree.AppendObject(null, "a");
@@ -220,7 +220,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T7_ClicksSelect()
+        public void ClicksSelect()
         {
             using (var form = new Form())
             {
@@ -242,7 +242,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T8_CellValues()
+        public void CellValues()
         {
             using (var form = new Form())
             {
@@ -287,7 +287,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T9_EnterMovesToTheNextRowOrColumn()
+        public void EnterMovesToTheNextRowOrColumn()
         {
             using (var form = new Form())
             {
@@ -327,7 +327,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T9_EditorOptions()
+        public void EditorOptions()
         {
             using (var form = new Form())
             {
@@ -365,7 +365,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T10_WheelMovesFocusKeepingItsOffset()
+        public void WheelMovesFocusKeepingItsOffset()
         {
             using (var form = new Form())
             {
@@ -389,7 +389,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T11_RowsGrowForMemoText()
+        public void RowsGrowForMemoText()
         {
             using (var form = new Form())
             {
@@ -405,7 +405,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T12_Cursors()
+        public void CustomCursors()
         {
             using (var form = new Form())
             {
@@ -430,7 +430,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T16_BlankFooterRows()
+        public void BlankFooterRows()
         {
             var tree = new cxTreeListPlus { BlankRowCount = 2 };
             tree.ForceLoadFooterBlankRows();
