@@ -74,9 +74,9 @@ namespace RaldaZa.UIControl
                 base.Appearance.FocusedRow.BackColor = Color.FromArgb(0xd9, 0xe9, 0xfc);
                 base.Appearance.FocusedRow.ForeColor = Color.Black;
             }
-            base.RowHeight = 0x12;
-            this.BandPanelRowHeight = 0x12;
-            this.IndicatorWidth = 0x12;
+            base.RowHeight = 18;
+            this.BandPanelRowHeight = 18;
+            this.IndicatorWidth = 18;
             this.FixedNodeCellLine = true;
             base.OptionsView.ShowFirstLines = false;
             base.OptionsNavigation.EnterMovesNextColumn = true;
@@ -306,7 +306,7 @@ namespace RaldaZa.UIControl
 
         public void ChangeBandsVisible(IEnumerable<KeyValuePair<string, bool>> filters)
         {
-            Dictionary<string, bool> dicFilters = new Dictionary<string, bool>(filters.Count<KeyValuePair<string, bool>>());
+            Dictionary<string, bool> dicFilters = new Dictionary<string, bool>(filters.Count());
             foreach (KeyValuePair<string, bool> pair in filters)
             {
                 dicFilters.Add(pair.Key, pair.Value);
@@ -982,19 +982,19 @@ namespace RaldaZa.UIControl
             {
                 this.FixCreateTempGraphics();
                 int height = nodeHeight;
-                // Rows are given at least 0x15 pixels in height before any measuring.
-                if (height < 0x15)
+                // Rows are given at least 21 pixels in height before any measuring.
+                if (height < 21)
                 {
-                    height = 0x15;
+                    height = 21;
                 }
                 for (int i = 0; i < base.Columns.Count; i++)
                 {
                     TreeListColumn column = base.Columns[i];
                     if ((column != null) && column.Visible)
                     {
-                        // Columns with a visible index of 0x3e8 or more are skipped along with
+                        // Columns with a visible index of 1000 or more are skipped along with
                         // hidden ones.
-                        if ((column.VisibleIndex < 0) || (column.VisibleIndex >= 0x3e8))
+                        if ((column.VisibleIndex < 0) || (column.VisibleIndex >= 1000))
                         {
                             continue;
                         }
@@ -1007,9 +1007,9 @@ namespace RaldaZa.UIControl
                         {
                             continue;
                         }
-                        // Texts longer than 0x2710 characters are not measured, which keeps one
+                        // Texts longer than 10000 characters are not measured, which keeps one
                         // huge cell from stalling the layout.
-                        if (displayText.Length > 0x2710)
+                        if (displayText.Length > 10000)
                         {
                             continue;
                         }
@@ -1092,8 +1092,7 @@ namespace RaldaZa.UIControl
                 {
                     // Browse state is passed here, unlike the edit state used by GetNodeValue, so
                     // handlers can return a different value for display.
-                    TreeCellState tcsBrowse = TreeCellState.tcsBrowse;
-                    GetNodeValueEventArgs valueArgs = new GetNodeValueEventArgs(e.Node, e.Column, tcsBrowse);
+                    GetNodeValueEventArgs valueArgs = new GetNodeValueEventArgs(e.Node, e.Column, TreeCellState.tcsBrowse);
                     this.OnGetNodeValue(this, valueArgs);
                     if (valueArgs.Val != null)
                     {
@@ -1182,10 +1181,9 @@ namespace RaldaZa.UIControl
 
         private void MoveFocusTo(TreeListNode destinationNode)
         {
-            TreeListNode focusedNode = destinationNode;
-            if ((focusedNode != null) && (destinationNode != base.FocusedNode))
+            if ((destinationNode != null) && (destinationNode != base.FocusedNode))
             {
-                base.FocusedNode = focusedNode;
+                base.FocusedNode = destinationNode;
             }
         }
 
@@ -1236,7 +1234,7 @@ namespace RaldaZa.UIControl
                 {
                     _timer_editorselectall = new System.Timers.Timer();
                     _timer_editorselectall.Enabled = false;
-                    _timer_editorselectall.Elapsed += delegate(object se, ElapsedEventArgs arrgs)
+                    _timer_editorselectall.Elapsed += delegate(object sender, ElapsedEventArgs args)
                     {
                         // The timer is disabled first so each shown editor triggers a single
                         // select-all; while it is still pending, further requests are folded into
@@ -1319,7 +1317,7 @@ namespace RaldaZa.UIControl
             }
             finally
             {
-                if ((list != null) && list.Any<TreeListColumn>())
+                if ((list != null) && list.Any())
                 {
                     foreach (TreeListColumn column in list)
                     {
