@@ -17,8 +17,7 @@ namespace RaldaZa.UIControl
             // must be embedded under that folder. A missing resource yields null.
             var asm = typeof(DraleViaResUtils).Assembly;
             var asmName = typeof(DraleViaResUtils).Namespace;
-            var ms = asm.GetManifestResourceStream(asmName + ".Resources." + name);
-            return ms;
+            return asm.GetManifestResourceStream(asmName + ".Resources." + name);
         }
 
         static Cursor GetCursor(string name)
@@ -27,8 +26,7 @@ namespace RaldaZa.UIControl
             // cursor.
             using (var ms = GetResStream(name))
             {
-                var c = (ms != null) ? new Cursor(ms) : null;
-                return c;
+                return (ms != null) ? new Cursor(ms) : null;
             }
         }
 
@@ -38,8 +36,7 @@ namespace RaldaZa.UIControl
 
             using (var ms = new MemoryStream(bytes))
             {
-                var c = (ms != null) ? new Cursor(ms) : null;
-                return c;
+                return new Cursor(ms);
             }
         }
 
@@ -47,8 +44,7 @@ namespace RaldaZa.UIControl
         {
             using (var ms = GetResStream(name))
             {
-                var c = (ms != null) ? new Bitmap(ms) : null;
-                return c;
+                return (ms != null) ? new Bitmap(ms) : null;
             }
         }
 

@@ -79,8 +79,7 @@ namespace RaldaZa.UIControl
                 }
                 else
                 {
-                    string result = Path.Combine(GetDefaultLayoutStoredPath(), xmlFileName);
-                    return result;
+                    return Path.Combine(GetDefaultLayoutStoredPath(), xmlFileName);
                 }
             }
             return string.Empty;
@@ -103,8 +102,7 @@ namespace RaldaZa.UIControl
                 }
                 else
                 {
-                    string result = Path.Combine(GetDefaultLayoutStoredPath(), xmlUserFileName);
-                    return result;
+                    return Path.Combine(GetDefaultLayoutStoredPath(), xmlUserFileName);
                 }
             }
             return string.Empty;
@@ -194,9 +192,8 @@ namespace RaldaZa.UIControl
                     result = true;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string errMsg = ex.Message;
             }
             return result;
         }

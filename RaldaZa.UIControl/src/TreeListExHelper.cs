@@ -37,10 +37,10 @@ namespace RaldaZa.UIControl
         /// <summary> 根据列名（NameCn）查找并返回ColumnExtAttr</summary>
         public ColumnExtAttr GetExtAttr(string columnName)
         {
-            ColumnExtAttr iT;
+            ColumnExtAttr attr;
             // A missing name gives null; a null name throws from the dictionary.
-            Columns.TryGetValue(columnName, out iT);
-            return iT;
+            Columns.TryGetValue(columnName, out attr);
+            return attr;
         }
 
         /// <summary> 查找列名为columnName的ColumnExtAttr，如果找不到则创建新的并返回。</summary>
@@ -49,14 +49,14 @@ namespace RaldaZa.UIControl
             // Null or empty names return null instead of creating an entry.
             if (string.IsNullOrEmpty(columnName)) return null;
 
-            ColumnExtAttr iT = GetExtAttr(columnName);
-            if (iT == null)
+            ColumnExtAttr attr = GetExtAttr(columnName);
+            if (attr == null)
             {
-                iT = new ColumnExtAttr();
-                iT.Name = columnName;
-                Columns.Add(iT.Name, iT);
+                attr = new ColumnExtAttr();
+                attr.Name = columnName;
+                Columns.Add(attr.Name, attr);
             }
-            return iT;
+            return attr;
         }
 
         /// <summary> 查找或者创建变量信息对象（key==NameCn）</summary>
@@ -66,8 +66,7 @@ namespace RaldaZa.UIControl
             {
                 // The indexer never returns an absent entry for a non-empty name; it creates and
                 // stores one.
-                ColumnExtAttr v = FindOrCreate(name);
-                return v;
+                return FindOrCreate(name);
             }
         }
     }

@@ -321,8 +321,7 @@ namespace RaldaZa.UIControl
         /// <returns>新插入的树形表格节点。</returns> 
         public static TreeListNode InsertObject(this TreeList treeList, int index, TreeListNode parentNode, object nodeData)
         {
-            TreeListNode node = null;
-            node = treeList.AppendNode(null, parentNode, nodeData);
+            TreeListNode node = treeList.AppendNode(null, parentNode, nodeData);
             // The index is used as given, so it must fall within the new node's sibling list.
             treeList.SetNodeIndex(node, index);
             return node;
@@ -336,8 +335,7 @@ namespace RaldaZa.UIControl
         /// <returns>新插入的树形表格节点。</returns>
         public static TreeListNode InsertObject(this TreeList treeList, int index, int parentNodeId, object nodeData)
         {
-            TreeListNode node = null;
-            node = treeList.AppendNode(null, parentNodeId, nodeData);
+            TreeListNode node = treeList.AppendNode(null, parentNodeId, nodeData);
             treeList.SetNodeIndex(node, index);
             return node;
         }

@@ -90,10 +90,8 @@ namespace RaldaZa.UIControl
             {
                 for (int i = 0; i < treeListColumns.Count; i++)
                 {
-                    TreeListColumn tlgc = treeListColumns[i];
-
                     //保存单一列
-                    getColumnLayout(parentXmlNode, tlgc, null);
+                    getColumnLayout(parentXmlNode, treeListColumns[i], null);
                 }
             };
             #endregion
@@ -432,17 +430,17 @@ namespace RaldaZa.UIControl
                             // For example, a Precision of 2 gives the format "0.00", and 0 gives
                             // "0". The value is also stored in Tag so that SaveLayout can write it
                             // back.
-                            int precious = columnInfo.ReadInt("Precision", -1);
-                            if (precious > -1)
+                            int precision = columnInfo.ReadInt("Precision", -1);
+                            if (precision > -1)
                             {
                                 column.UnboundType = UnboundColumnType.Decimal;
-                                column.Tag = precious;
-                                string prec;
-                                if (precious == 0)
-                                    prec = "0";
+                                column.Tag = precision;
+                                string format;
+                                if (precision == 0)
+                                    format = "0";
                                 else
-                                    prec = "0." + "0".RepeatString(precious);
-                                column.Format.FormatString = prec;
+                                    format = "0." + "0".RepeatString(precision);
+                                column.Format.FormatString = format;
                                 column.Format.FormatType = FormatType.Numeric;
                             }
 
@@ -604,12 +602,12 @@ namespace RaldaZa.UIControl
         /// <param name="sqCheck"></param>
         public void GetCurLayoutKzjSq(ref bool kzjCheck, ref bool sqCheck)
         {
-            cxTreeList objtl = this._grid as cxTreeList;
-            if (objtl != null)
+            cxTreeList treeList = this._grid as cxTreeList;
+            if (treeList != null)
             {
                 var xmldoc = new XmlDocument();
                 xmldoc.XmlResolver = null;
-                xmldoc.LoadXml(objtl.XmlLayout);
+                xmldoc.LoadXml(treeList.XmlLayout);
 
                 var columnKzj = xmldoc.SelectSingleNode("/CustomLayout/Columns/Column[@Caption='控制价']");
                 var columnSq = xmldoc.SelectSingleNode("/CustomLayout/Columns/Column[@Caption='审前']");

@@ -25,7 +25,7 @@ namespace RaldaZa.UIControl
             // not reuse them after Clear. Walking backwards disposes the last added first.
             for (int i = List.Count - 1; i >= 0; i--)
             {
-                ((Component)this[i]).Dispose();
+                this[i].Dispose();
             }
         }
         public virtual RepositoryItem this[int index] { get { return List[index] as RepositoryItem; } }
