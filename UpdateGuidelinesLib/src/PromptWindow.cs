@@ -16,7 +16,7 @@ namespace UpdateGuidelinesLib
         private Form m_TransWin = null;
         private System.Windows.Forms.Timer m_Timer = null;
         private string m_Instructions = string.Empty;
-        private Modes m_inParent = Modes.UsingHandle;
+        private Modes m_Mode = Modes.UsingHandle;
         private bool m_lastSetp = false;
         private string m_Step = string.Empty;
         /// <summary>
@@ -24,10 +24,10 @@ namespace UpdateGuidelinesLib
         /// hd is the window this bubble is placed against. lastSetp picks the skip image for the
         /// centre button.
         /// </summary>
-        public PromptWindow(Form win, IntPtr hd, string imgPath, string instructions, string step, bool lastSetp, Modes inParent = Modes.UsingHandle)
+        public PromptWindow(Form win, IntPtr hd, string imgPath, string instructions, string step, bool lastSetp, Modes mode = Modes.UsingHandle)
         {
             this.InitializeComponent();
-            this.m_inParent = inParent;
+            this.m_Mode = mode;
             this.m_TransWin = win;
             this.m_TransWinHandle = hd;
             m_Step = step;
@@ -118,14 +118,14 @@ namespace UpdateGuidelinesLib
             {
                 Win32Api.POINT pt = new Win32Api.POINT() { X = rt.Left, Y = rt.Top };
                 Win32Api.ClientToScreen(m_TransWinHandle, ref pt);
-                if (m_inParent == Modes.UsingHandleInParent)
+                if (m_Mode == Modes.UsingHandleInParent)
                 {
                     // Centred on the anchor horizontally, with its vertical centre at one fifth of
                     // the anchor's height. Only the left edge is clamped at 0. Anchor at x 100,
                     // 400 wide, image 300 wide: 100 + 200 - 150 = 150.
                     Location = new Point(pt.X + (rt.Right - rt.Left)/2 - m_Bitmap.Width/2 < 0 ? 0 : pt.X + (rt.Right - rt.Left)/2 - m_Bitmap.Width/2, pt.Y + (rt.Bottom - rt.Top)/5 - m_Bitmap.Height/2);
                 }
-                else if (m_inParent == Modes.UsingHandleInParentMiddle)
+                else if (m_Mode == Modes.UsingHandleInParentMiddle)
                 {
                     // Centred on the anchor both ways, left edge clamped at 0.
                     Location = new Point(pt.X + (rt.Right - rt.Left) / 2 - m_Bitmap.Width / 2 < 0 ? 0 : pt.X + (rt.Right - rt.Left) / 2 - m_Bitmap.Width / 2, pt.Y + (rt.Bottom - rt.Top) / 2 - m_Bitmap.Height / 2);

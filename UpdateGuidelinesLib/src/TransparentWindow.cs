@@ -66,7 +66,6 @@ namespace UpdateGuidelinesLib
                 // x, y, Width and Height, taken in the handle's client coordinates.
                 if (this.m_ControlHandles[m_Index].mode == Modes.UsingHandle || this.m_ControlHandles[m_Index].mode == Modes.UsingHandleInParent || this.m_ControlHandles[m_Index].mode == Modes.UsingHandleInParentMiddle)
                 {
-                    Control ctrl = Control.FromHandle(this.m_ControlHandles[m_Index].handle);
                     Win32Api.RECT rct;
                     // If the handle's client rect can't be read, no prompt opens for this step.
                     if (Win32Api.GetClientRect(this.m_ControlHandles[m_Index].handle, out rct))
